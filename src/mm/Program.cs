@@ -23,7 +23,7 @@ namespace mm
 
             var dmProcInfo = new ProcessStartInfo()
             {
-                FileName = "DocumentationMonster.exe",
+                FileName = Path.Combine(Program.InstallDirectory, "DocumentationMonster.exe"),
                 WorkingDirectory = Program.InstallDirectory,
                 WindowStyle = ProcessWindowStyle.Hidden,   // if we don't hide we get a CMD window
                 CreateNoWindow = true
