@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Westwind.Utilities;
 
@@ -60,13 +61,14 @@ namespace mm
             {
                 // need to properly escape args with space
                 string arguments = "";
-                // Only spaces trigger quoting. For example, args "a b" and "c" become "\"a b\" c "
-                // with a trailing space.
+                // Empty args and args with spaces or quotes are quoted; quotes, and backslashes
+                // before a quote or the closing quote, are escaped. For example, args "a b" and
+                // "c" become "\"a b\" c " with a trailing space.
                 foreach (string arg in args)
                 {
-                    if (arg.Contains(" "))
+                    if (arg.Length == 0 || arg.Contains(" ") || arg.Contains("\""))
                     {
-                        arguments += "\"" + arg + "\" ";
+                        arguments += "\"" + Regex.Replace(Regex.Replace(arg, @"(\\*)""", @"$1$1\"""), @"(\\+)$", "$1$1") + "\" ";
                     }
                     else
                     {
